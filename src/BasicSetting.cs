@@ -35,7 +35,7 @@ namespace TLBar
         public int opacity = 75;
         public bool gradation = true;
         public bool notYetReadVisible = false;
-        public MainForm.eIconViewMode iconViewMode = MainForm.eIconViewMode.Large;
+        public MainForm.eIconViewMode iconViewMode = MainForm.eIconViewMode.Bigger;
         public MainForm.eNameViewMode nameViewMode = MainForm.eNameViewMode.ProfileName;
         public bool viaViewMode = false;
     }
@@ -52,7 +52,7 @@ namespace TLBar
 
     public class FilterSetting
     {
-        public MainForm.eFilterMode filterMode = MainForm.eFilterMode.NoneDisplay;
+        public MainForm.eFilterMode filterMode = MainForm.eFilterMode.Home;
         /// <summary>
         /// Starts empty, not null.
         /// </summary>

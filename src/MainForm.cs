@@ -41,7 +41,7 @@ namespace TLBar
 
         private TweetListForm tweetlistForm;
 
-        private PostForm postForm;
+        private SimplePostForm postForm;
 
         private int notYetReadCount = 0;
 
@@ -101,9 +101,16 @@ namespace TLBar
         /// </summary>
         private void Form1_Load(object sender, EventArgs e)
         {
-            object hwnd = typeof(ToolTip).InvokeMember("Handle", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.GetProperty | System.Reflection.BindingFlags.Instance, null, toolTip1, null);
-            IntPtr ptr = (IntPtr)hwnd;
-            SendMessage(ptr, 0x0418, 0, 400);
+            // Mono's ToolTip has no Handle member, so InvokeMember throws MissingMethodException
+            // there; the tooltip then keeps its default width and the start goes on.
+            try
+            {
+                object hwnd = typeof(ToolTip).InvokeMember("Handle", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.GetProperty | System.Reflection.BindingFlags.Instance, null, toolTip1, null);
+                IntPtr ptr = (IntPtr)hwnd;
+                SendMessage(ptr, 0x0418, 0, 400);
+            }
+            catch {
+            }
 
             Properties.Settings s = Properties.Settings.Default;
             if (string.IsNullOrEmpty((string)s["AccessToken"]))
@@ -951,6 +958,7 @@ namespace TLBar
             this.Height = 48;
 
             // ウィンドウの表示場所
+            this.StartPosition = FormStartPosition.Manual;
             this.Left = 0;
             this.Top = h-this.Height;
 
