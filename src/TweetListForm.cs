@@ -323,6 +323,9 @@ namespace TLBar {
 		}
 
 		private void listView1_DrawSubItem(object sender, DrawListViewSubItemEventArgs e) {
+			// Mono hands every row the same Graphics, so the clip set for the previous row's text
+			// would hide this row's icon and highlight.
+			e.Graphics.ResetClip();
 			// Items whose "selected" flag is "1" share the user of the current selection and get a
 			// light highlight fill; ColumnIndex 2 is the "tweet" column, the only visible one, so
 			// all drawing happens there.

@@ -96,8 +96,11 @@ class StandIn
                 parameters[p.Key] = p.Value;
         }
 
-        if (path.StartsWith("/profile_images/") && users.FirstOrDefault(u => path == $"/profile_images/{u.Id}.bmp") is User owner)
-            return Reply(context, 200, ProfileImage(owner.Id), "image/bmp");
+        if (path.StartsWith("/profile_images/"))
+        {
+            var owner = users.FirstOrDefault(u => path == $"/profile_images/{u.Id}.bmp");
+            return owner == null ? Reply(context, 404, "not found") : Reply(context, 200, ProfileImage(owner.Id), "image/bmp");
+        }
         if (path == "/oauth/authorize")
         {
             if (!requestTokens.TryGetValue(parameters.GetValueOrDefault("oauth_token", ""), out var pending))

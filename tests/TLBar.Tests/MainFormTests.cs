@@ -1,0 +1,171 @@
+using System;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using TLBar.Twitter;
+using Xunit;
+using static TLBar.Tests.TestSupport;
+
+namespace TLBar.Tests
+{
+    public class MainFormTests
+    {
+        CommonData data = CommonData.Instance;
+
+        [Fact]
+        public void Start_OpensTheBarAtTheBottomWithTheHomeTimeline()
+        {
+            Reset();
+            MainForm bar = StartBar();
+            try
+            {
+                Rectangle area = Screen.GetWorkingArea(bar);
+                Assert.Equal(new Rectangle(0, area.Height - 48, area.Width, 48), bar.Bounds);
+                // Oldest first, as the stand-in's example file holds them.
+                Assert.Equal(new[] { "20001", "20002", "20003", "20004", "20005" },
+                    data.TweetList.Select(t => t.Status.TweetedStatus.ID).Where(id => string.CompareOrdinal(id, "20005") <= 0));
+            }
+            finally
+            {
+                Quit(bar);
+            }
+        }
+
+        [Fact]
+        public void Quit_SavesPlaceAndSize_AndTheNextStartUsesThemWithTheSameLook()
+        {
+            Reset();
+            MainForm bar = StartBar();
+            bar.Bounds = new Rectangle(10, 100, 600, 60);
+            Quit(bar);
+
+            Properties.Settings.Default.Reload();
+            Assert.Equal(new Point(10, 100), Properties.Settings.Default.LastLocation);
+            Assert.Equal(Color.White.ToArgb(), Properties.Settings.Default.TextColor.ToArgb());
+            Assert.Equal(Color.DarkBlue.ToArgb(), Properties.Settings.Default.BackColor2.ToArgb());
+            Assert.True(Properties.Settings.Default.TextFont.Bold);
+
+            MainForm next = new MainForm();
+            try
+            {
+                Assert.Equal(new Rectangle(10, 100, 600, 60), next.Bounds);
+            }
+            finally
+            {
+                next.Dispose();
+            }
+        }
+
+        [Fact]
+        public void Reload_AsksOnlyForNewerPosts_AndAddsNoPostTwice()
+        {
+            Reset();
+            MainForm bar = StartBar();
+            try
+            {
+                string text = "reload " + Guid.NewGuid();
+                Assert.True(new TwitterApi().Update(text));
+                Call(bar, "Reload");
+                Call(bar, "Reload");
+
+                Assert.Equal(text, data.TweetList.Last().Status.TweetedStatus.Text);
+                var ids = data.TweetList.Select(t => t.Status.TweetedStatus.ID).ToList();
+                Assert.Equal(ids.Distinct(), ids);
+            }
+            finally
+            {
+                Quit(bar);
+            }
+        }
+
+        [Fact]
+        public void Reload_WithTheServerGone_ShowsTheErrorAndTheBarGoesOn()
+        {
+            Reset();
+            MainForm bar = StartBar();
+            string apiBase = Environment.GetEnvironmentVariable("TWITTER_API_BASE");
+            try
+            {
+                Environment.SetEnvironmentVariable("TWITTER_API_BASE", "http://127.0.0.1:9");
+                using (DialogDriver driver = new DialogDriver())
+                {
+                    Call(bar, "Reload");
+                    Assert.Contains("【エラー】タイムラインの取得に失敗しました", driver.Captions);
+                }
+                Environment.SetEnvironmentVariable("TWITTER_API_BASE", apiBase);
+                Assert.False(bar.IsDisposed);
+                Assert.True(Pump(() => data.FloatingTexts.Count > 0));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TWITTER_API_BASE", apiBase);
+                Quit(bar);
+            }
+        }
+
+        static void Click(MainForm bar, int x, int y)
+        {
+            typeof(Control).GetMethod("OnMouseDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(bar, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) });
+        }
+
+        [Fact]
+        public void Texts_ScrollLeft_AndAClickInsideTheBorderPausesAndResumes()
+        {
+            Reset();
+            MainForm bar = StartBar();
+            try
+            {
+                Assert.True(Pump(() => data.FloatingTexts.Count > 0));
+                FloatingText first = data.FloatingTexts[0];
+                Assert.Equal("20001", first.ID);
+                Assert.Equal("［掲示板花子］おはようございます。今日もいい天気です。", first.GetMsg(MainForm.eNameViewMode.ProfileName, false));
+                Assert.True(Pump(() => data.FloatingTexts[0].Left < first.Left - 5));
+
+                Click(bar, 3, 20);
+                Assert.False(Field<bool>(bar, "scrollPause"));
+                Click(bar, 100, 20);
+                Assert.True(Field<bool>(bar, "scrollPause"));
+                Wait(100);
+                double paused = data.FloatingTexts[0].Left;
+                Wait(300);
+                Assert.Equal(paused, data.FloatingTexts[0].Left);
+
+                Click(bar, 100, 20);
+                Assert.True(Pump(() => data.FloatingTexts[0].Left < paused - 5));
+            }
+            finally
+            {
+                Quit(bar);
+            }
+        }
+
+        [Fact]
+        public void RepeatMode_ScrollsTheLastPostsAgainOnceAllAreRead()
+        {
+            Reset();
+            Properties.Settings.Default.RepeatMode = true;
+            Properties.Settings.Default.RepeatCount = 2;
+            Properties.Settings.Default.ScrollDistance = 60;
+            MainForm bar = StartBar();
+            try
+            {
+                FloatingText[] repeats = null;
+                Assert.True(Pump(() =>
+                {
+                    lock (data.FloatingTexts)
+                        repeats = data.FloatingTexts.Where(ft => ft.IsRepeat).ToArray();
+                    return repeats.Length >= 2;
+                }, 20000));
+                Assert.DoesNotContain(data.TweetList, t => t.NotYetRead);
+                var last = data.TweetList.Skip(data.TweetList.Count - 2)
+                    .Select(t => (t.Status.RetweetedStatus ?? t.Status.TweetedStatus).ID);
+                Assert.Equal(last, repeats.Take(2).Select(ft => ft.ID));
+            }
+            finally
+            {
+                Quit(bar);
+            }
+        }
+    }
+}
