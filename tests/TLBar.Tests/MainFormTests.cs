@@ -32,7 +32,7 @@ namespace TLBar.Tests
         }
 
         [Fact]
-        public void Quit_SavesPlaceAndSize_AndTheNextStartUsesThemWithTheSameLook()
+        public void Quit_SavesPlaceAndSize_AndTheNextStartUsesThem()
         {
             Reset();
             MainForm bar = StartBar();
@@ -40,11 +40,6 @@ namespace TLBar.Tests
             Quit(bar);
 
             Properties.Settings.Default.Reload();
-            Assert.Equal(new Point(10, 100), Properties.Settings.Default.LastLocation);
-            Assert.Equal(Color.White.ToArgb(), Properties.Settings.Default.TextColor.ToArgb());
-            Assert.Equal(Color.DarkBlue.ToArgb(), Properties.Settings.Default.BackColor2.ToArgb());
-            Assert.True(Properties.Settings.Default.TextFont.Bold);
-
             MainForm next = new MainForm();
             try
             {
@@ -54,6 +49,24 @@ namespace TLBar.Tests
             {
                 next.Dispose();
             }
+        }
+
+        [Fact]
+        public void Settings_KeepColoursAndFont_ThroughASaveThatNeverReadThem()
+        {
+            // As on a first start: no file yet, and the save comes before the colours are read.
+            // A new instance reads the saved file afresh, as a new process does.
+            foreach (string file in System.IO.Directory.GetFiles(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
+                "user.config", System.IO.SearchOption.AllDirectories).Where(f => f.Contains("TLBar.Tests")))
+                System.IO.File.Delete(file);
+            Properties.Settings first = new Properties.Settings();
+            first.IsUpgrade = true;
+            first.Save();
+
+            Properties.Settings next = new Properties.Settings();
+            Assert.Equal(Color.White.ToArgb(), next.TextColor.ToArgb());
+            Assert.Equal(Color.DarkBlue.ToArgb(), next.BackColor2.ToArgb());
+            Assert.True(next.TextFont.Bold);
         }
 
         [Fact]
@@ -147,6 +160,7 @@ namespace TLBar.Tests
             Properties.Settings.Default.RepeatMode = true;
             Properties.Settings.Default.RepeatCount = 2;
             Properties.Settings.Default.ScrollDistance = 60;
+            Properties.Settings.Default.Save();
             MainForm bar = StartBar();
             try
             {

@@ -139,6 +139,7 @@ namespace TLBar.Tests
             Reset();
             Properties.Settings.Default.AccessToken = "1002-hanako-token";
             Properties.Settings.Default.AccessTokenSecret = "hanako-token-secret";
+            Properties.Settings.Default.Save();
             MainForm bar = StartBar();
             try
             {
@@ -169,6 +170,7 @@ namespace TLBar.Tests
             Reset();
             Properties.Settings.Default.ReloadPeriod = 1;
             Properties.Settings.Default.RepeatCount = 1000;
+            Properties.Settings.Default.Save();
             MainForm bar = StartBar();
             try
             {

@@ -32,14 +32,13 @@ namespace TLBar.Tests
         }
 
         /// <summary>
-        /// Settings back at their defaults, signed in as the PIN user or not at all, and the
-        /// shared lists empty.
+        /// Settings back at their defaults as on a first start, signed in as the PIN user or not
+        /// at all, and the shared lists empty.
         /// </summary>
         public static void Reset(bool signedIn = true)
         {
             Properties.Settings s = Properties.Settings.Default;
             s.Reset();
-            s.IsUpgrade = true;
             if (signedIn)
             {
                 s.AccessToken = Token;
@@ -47,6 +46,7 @@ namespace TLBar.Tests
                 s.UserId = "1001";
                 s.ScreenName = "denko_taro";
             }
+            s.Save();
             CommonData.Instance.FloatingTexts.Clear();
             CommonData.Instance.TweetList.Clear();
         }
