@@ -323,9 +323,9 @@ namespace TLBar {
 		}
 
 		private void listView1_DrawSubItem(object sender, DrawListViewSubItemEventArgs e) {
-			// Mono hands every row the same Graphics, so the clip set for the previous row's text
-			// would hide this row's icon and highlight.
-			e.Graphics.ResetClip();
+			// Mono hands every row the same Graphics, so the clip set below for the text is put
+			// back at the end; otherwise it would hide the next row's icon and highlight.
+			Region clip = e.Graphics.Clip;
 			// Items whose "selected" flag is "1" share the user of the current selection and get a
 			// light highlight fill; ColumnIndex 2 is the "tweet" column, the only visible one, so
 			// all drawing happens there.
@@ -458,6 +458,7 @@ namespace TLBar {
 				}
 				format.Dispose();
 			}
+			e.Graphics.Clip = clip;
 		}
 
 		private void listView1_SelectedIndexChanged(object sender, EventArgs e) {
