@@ -142,19 +142,20 @@ namespace TLBar
             simplePostForm = new SimplePostForm(twitterApi);
             this.AddOwnedForm(simplePostForm);
             // The small post form stays at the top right corner of the bar and follows it when the
-            // bar is moved or resized.
+            // bar is moved or resized. The bar has no border, so its client area starts at its
+            // Location; Mono's PointToScreen still gives the old place while Move and Resize run.
             this.FormClosing += (object as1, FormClosingEventArgs y) =>
             {
                 simplePostForm.Close();
             };
             this.Move += (object as2, EventArgs y) =>
             {
-                simplePostForm.Location = PointToScreen(new Point(ClientRectangle.Width - simplePostForm.Width, ClientRectangle.Top));
+                simplePostForm.Location = new Point(Right - simplePostForm.Width, Top);
             };
  			this.Resize += (object as2, EventArgs y) =>
             {
                 simplePostForm.AutoResize(ClientRectangle);
-                simplePostForm.Location = PointToScreen(new Point(ClientRectangle.Width - simplePostForm.Width, ClientRectangle.Top));
+                simplePostForm.Location = new Point(Right - simplePostForm.Width, Top);
             };
         }
 

@@ -116,6 +116,25 @@ namespace TLBar.Tests
             }
         }
 
+        [Fact]
+        public void PostBox_FollowsTheTopRightCornerOfTheBar()
+        {
+            Reset();
+            MainForm bar = StartBar();
+            try
+            {
+                SimplePostForm box = Field<SimplePostForm>(bar, "simplePostForm");
+                bar.Location = new Point(0, 300);
+                Assert.Equal(new Point(bar.Right - box.Width, 300), box.Location);
+                bar.Bounds = new Rectangle(0, 100, 800, 60);
+                Assert.Equal(new Point(800 - box.Width, 100), box.Location);
+            }
+            finally
+            {
+                Quit(bar);
+            }
+        }
+
         static void Click(MainForm bar, int x, int y)
         {
             typeof(Control).GetMethod("OnMouseDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
