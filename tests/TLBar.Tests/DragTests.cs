@@ -30,32 +30,35 @@ namespace TLBar.Tests
         [Fact]
         public void TheBorderMoves_TheCornersResize_AndTheListRedrawsItsBackground()
         {
-            Reset();
-            using (TweetListForm list = new TweetListForm())
+            OnUiThread(() =>
             {
-                list.Show();
-                list.Bounds = new Rectangle(0, 0, 450, 400);
-                Wait(300);
-                ListView view = Field<ListView>(list, "listView1");
+                Reset();
+                using (TweetListForm list = new TweetListForm())
+                {
+                    list.Show();
+                    list.Bounds = new Rectangle(0, 0, 450, 400);
+                    Wait(300);
+                    ListView view = Field<ListView>(list, "listView1");
 
-                Pointer("mousemove 200 2");
-                Assert.Equal(Cursors.SizeAll, list.Cursor);
-                Drag(new Point(200, 2), new Point(300, 52));
-                Assert.Equal(new Rectangle(100, 50, 450, 400), list.Bounds);
+                    Pointer("mousemove 200 2");
+                    Assert.Equal(Cursors.SizeAll, list.Cursor);
+                    Drag(new Point(200, 2), new Point(300, 52));
+                    Assert.Equal(new Rectangle(100, 50, 450, 400), list.Bounds);
 
-                // The right edge lies over the list, which passes its mouse events on.
-                Drag(new Point(542, 250), new Point(542, 300));
-                Assert.Equal(new Point(100, 100), list.Location);
+                    // The right edge lies over the list, which passes its mouse events on.
+                    Drag(new Point(542, 250), new Point(542, 300));
+                    Assert.Equal(new Point(100, 100), list.Location);
 
-                Pointer("mousemove 547 497");
-                Assert.Equal(Cursors.SizeNWSE, list.Cursor);
-                Drag(new Point(547, 497), new Point(447, 447));
-                Assert.Equal(new Rectangle(100, 100, 350, 350), list.Bounds);
-                Assert.Equal(view.Width, view.BackgroundImage.Width);
+                    Pointer("mousemove 547 497");
+                    Assert.Equal(Cursors.SizeNWSE, list.Cursor);
+                    Drag(new Point(547, 497), new Point(447, 447));
+                    Assert.Equal(new Rectangle(100, 100, 350, 350), list.Bounds);
+                    Assert.Equal(view.Width, view.BackgroundImage.Width);
 
-                Drag(new Point(102, 102), new Point(600, 600));
-                Assert.Equal(new Rectangle(418, 418, 32, 32), list.Bounds);
-            }
+                    Drag(new Point(102, 102), new Point(600, 600));
+                    Assert.Equal(new Rectangle(418, 418, 32, 32), list.Bounds);
+                }
+            });
         }
     }
 }

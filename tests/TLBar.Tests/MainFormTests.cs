@@ -15,124 +15,142 @@ namespace TLBar.Tests
         [Fact]
         public void Start_OpensTheBarAtTheBottomWithTheHomeTimeline()
         {
-            Reset();
-            MainForm bar = StartBar();
-            try
+            OnUiThread(() =>
             {
-                Rectangle area = Screen.GetWorkingArea(bar);
-                Assert.Equal(new Rectangle(0, area.Height - 48, area.Width, 48), bar.Bounds);
-                // Oldest first, as the stand-in's example file holds them.
-                Assert.Equal(new[] { "20001", "20002", "20003", "20004", "20005" },
-                    data.TweetList.Select(t => t.Status.TweetedStatus.ID).Where(id => string.CompareOrdinal(id, "20005") <= 0));
-            }
-            finally
-            {
-                Quit(bar);
-            }
+                Reset();
+                MainForm bar = StartBar();
+                try
+                {
+                    Rectangle area = Screen.GetWorkingArea(bar);
+                    Assert.Equal(new Rectangle(0, area.Height - 48, area.Width, 48), bar.Bounds);
+                    // Oldest first, as the stand-in's example file holds them.
+                    Assert.Equal(new[] { "20001", "20002", "20003", "20004", "20005" },
+                        data.TweetList.Select(t => t.Status.TweetedStatus.ID).Where(id => string.CompareOrdinal(id, "20005") <= 0));
+                }
+                finally
+                {
+                    Quit(bar);
+                }
+            });
         }
 
         [Fact]
         public void Quit_SavesPlaceAndSize_AndTheNextStartUsesThem()
         {
-            Reset();
-            MainForm bar = StartBar();
-            bar.Bounds = new Rectangle(10, 100, 600, 60);
-            Quit(bar);
+            OnUiThread(() =>
+            {
+                Reset();
+                MainForm bar = StartBar();
+                bar.Bounds = new Rectangle(10, 100, 600, 60);
+                Quit(bar);
 
-            Properties.Settings.Default.Reload();
-            MainForm next = new MainForm();
-            try
-            {
-                Assert.Equal(new Rectangle(10, 100, 600, 60), next.Bounds);
-            }
-            finally
-            {
-                next.Dispose();
-            }
+                Properties.Settings.Default.Reload();
+                MainForm next = new MainForm();
+                try
+                {
+                    Assert.Equal(new Rectangle(10, 100, 600, 60), next.Bounds);
+                }
+                finally
+                {
+                    next.Dispose();
+                }
+            });
         }
 
         [Fact]
         public void Settings_KeepColoursAndFont_ThroughASaveThatNeverReadThem()
         {
-            // As on a first start: no file yet, and the save comes before the colours are read.
-            // A new instance reads the saved file afresh, as a new process does.
-            foreach (string file in System.IO.Directory.GetFiles(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
-                "user.config", System.IO.SearchOption.AllDirectories).Where(f => f.Contains("TLBar.Tests")))
-                System.IO.File.Delete(file);
-            Properties.Settings first = new Properties.Settings();
-            first.IsUpgrade = true;
-            first.Save();
+            OnUiThread(() =>
+            {
+                // As on a first start: no file yet, and the save comes before the colours are read.
+                // A new instance reads the saved file afresh, as a new process does.
+                foreach (string file in System.IO.Directory.GetFiles(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
+                    "user.config", System.IO.SearchOption.AllDirectories).Where(f => f.Contains("TLBar.Tests")))
+                    System.IO.File.Delete(file);
+                Properties.Settings first = new Properties.Settings();
+                first.IsUpgrade = true;
+                first.Save();
 
-            Properties.Settings next = new Properties.Settings();
-            Assert.Equal(Color.White.ToArgb(), next.TextColor.ToArgb());
-            Assert.Equal(Color.DarkBlue.ToArgb(), next.BackColor2.ToArgb());
-            Assert.True(next.TextFont.Bold);
+                Properties.Settings next = new Properties.Settings();
+                Assert.Equal(Color.White.ToArgb(), next.TextColor.ToArgb());
+                Assert.Equal(Color.DarkBlue.ToArgb(), next.BackColor2.ToArgb());
+                Assert.True(next.TextFont.Bold);
+            });
         }
 
         [Fact]
         public void Reload_AsksOnlyForNewerPosts_AndAddsNoPostTwice()
         {
-            Reset();
-            MainForm bar = StartBar();
-            try
+            OnUiThread(() =>
             {
-                string text = "reload " + Guid.NewGuid();
-                Assert.True(new TwitterApi().Update(text));
-                Call(bar, "Reload");
-                Call(bar, "Reload");
+                Reset();
+                MainForm bar = StartBar();
+                try
+                {
+                    string text = "reload " + Guid.NewGuid();
+                    Assert.True(new TwitterApi().Update(text));
+                    Call(bar, "Reload");
+                    Call(bar, "Reload");
 
-                Assert.Equal(text, data.TweetList.Last().Status.TweetedStatus.Text);
-                var ids = data.TweetList.Select(t => t.Status.TweetedStatus.ID).ToList();
-                Assert.Equal(ids.Distinct(), ids);
-            }
-            finally
-            {
-                Quit(bar);
-            }
+                    Assert.Equal(text, data.TweetList.Last().Status.TweetedStatus.Text);
+                    var ids = data.TweetList.Select(t => t.Status.TweetedStatus.ID).ToList();
+                    Assert.Equal(ids.Distinct(), ids);
+                }
+                finally
+                {
+                    Quit(bar);
+                }
+            });
         }
 
         [Fact]
         public void Reload_WithTheServerGone_ShowsTheErrorAndTheBarGoesOn()
         {
-            Reset();
-            MainForm bar = StartBar();
-            string apiBase = Environment.GetEnvironmentVariable("TWITTER_API_BASE");
-            try
+            OnUiThread(() =>
             {
-                Environment.SetEnvironmentVariable("TWITTER_API_BASE", "http://127.0.0.1:9");
-                using (DialogDriver driver = new DialogDriver())
+                Reset();
+                MainForm bar = StartBar();
+                string apiBase = Environment.GetEnvironmentVariable("TWITTER_API_BASE");
+                try
                 {
-                    Call(bar, "Reload");
-                    Assert.Contains("【エラー】タイムラインの取得に失敗しました", driver.Captions);
+                    Environment.SetEnvironmentVariable("TWITTER_API_BASE", "http://127.0.0.1:9");
+                    using (DialogDriver driver = new DialogDriver())
+                    {
+                        Call(bar, "Reload");
+                        Assert.Contains("【エラー】タイムラインの取得に失敗しました", driver.Captions);
+                    }
+                    Environment.SetEnvironmentVariable("TWITTER_API_BASE", apiBase);
+                    Assert.False(bar.IsDisposed);
+                    Assert.True(Pump(() => data.FloatingTexts.Count > 0));
                 }
-                Environment.SetEnvironmentVariable("TWITTER_API_BASE", apiBase);
-                Assert.False(bar.IsDisposed);
-                Assert.True(Pump(() => data.FloatingTexts.Count > 0));
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("TWITTER_API_BASE", apiBase);
-                Quit(bar);
-            }
+                finally
+                {
+                    Environment.SetEnvironmentVariable("TWITTER_API_BASE", apiBase);
+                    Quit(bar);
+                }
+            });
         }
 
         [Fact]
         public void PostBox_FollowsTheTopRightCornerOfTheBar()
         {
-            Reset();
-            MainForm bar = StartBar();
-            try
+            OnUiThread(() =>
             {
-                SimplePostForm box = Field<SimplePostForm>(bar, "simplePostForm");
-                bar.Location = new Point(0, 300);
-                Assert.Equal(new Point(bar.Right - box.Width, 300), box.Location);
-                bar.Bounds = new Rectangle(0, 100, 800, 60);
-                Assert.Equal(new Point(800 - box.Width, 100), box.Location);
-            }
-            finally
-            {
-                Quit(bar);
-            }
+                Reset();
+                MainForm bar = StartBar();
+                try
+                {
+                    SimplePostForm box = Field<SimplePostForm>(bar, "simplePostForm");
+                    bar.Location = new Point(0, 300);
+                    Assert.Equal(new Point(bar.Right - box.Width, 300), box.Location);
+                    bar.Bounds = new Rectangle(0, 100, 800, 60);
+                    Assert.Equal(new Point(800 - box.Width, 100), box.Location);
+                }
+                finally
+                {
+                    Quit(bar);
+                }
+            });
         }
 
         static void Click(MainForm bar, int x, int y)
@@ -144,61 +162,67 @@ namespace TLBar.Tests
         [Fact]
         public void Texts_ScrollLeft_AndAClickInsideTheBorderPausesAndResumes()
         {
-            Reset();
-            MainForm bar = StartBar();
-            try
+            OnUiThread(() =>
             {
-                Assert.True(Pump(() => data.FloatingTexts.Count > 0));
-                FloatingText first = data.FloatingTexts[0];
-                Assert.Equal("20001", first.ID);
-                Assert.Equal("［掲示板花子］おはようございます。今日もいい天気です。", first.GetMsg(MainForm.eNameViewMode.ProfileName, false));
-                Assert.True(Pump(() => data.FloatingTexts[0].Left < first.Left - 5));
+                Reset();
+                MainForm bar = StartBar();
+                try
+                {
+                    Assert.True(Pump(() => data.FloatingTexts.Count > 0));
+                    FloatingText first = data.FloatingTexts[0];
+                    Assert.Equal("20001", first.ID);
+                    Assert.Equal("［掲示板花子］おはようございます。今日もいい天気です。", first.GetMsg(MainForm.eNameViewMode.ProfileName, false));
+                    Assert.True(Pump(() => data.FloatingTexts[0].Left < first.Left - 5));
 
-                Click(bar, 3, 20);
-                Assert.False(Field<bool>(bar, "scrollPause"));
-                Click(bar, 100, 20);
-                Assert.True(Field<bool>(bar, "scrollPause"));
-                Wait(100);
-                double paused = data.FloatingTexts[0].Left;
-                Wait(300);
-                Assert.Equal(paused, data.FloatingTexts[0].Left);
+                    Click(bar, 3, 20);
+                    Assert.False(Field<bool>(bar, "scrollPause"));
+                    Click(bar, 100, 20);
+                    Assert.True(Field<bool>(bar, "scrollPause"));
+                    Wait(100);
+                    double paused = data.FloatingTexts[0].Left;
+                    Wait(300);
+                    Assert.Equal(paused, data.FloatingTexts[0].Left);
 
-                Click(bar, 100, 20);
-                Assert.True(Pump(() => data.FloatingTexts[0].Left < paused - 5));
-            }
-            finally
-            {
-                Quit(bar);
-            }
+                    Click(bar, 100, 20);
+                    Assert.True(Pump(() => data.FloatingTexts[0].Left < paused - 5));
+                }
+                finally
+                {
+                    Quit(bar);
+                }
+            });
         }
 
         [Fact]
         public void RepeatMode_ScrollsTheLastPostsAgainOnceAllAreRead()
         {
-            Reset();
-            Properties.Settings.Default.RepeatMode = true;
-            Properties.Settings.Default.RepeatCount = 2;
-            Properties.Settings.Default.ScrollDistance = 60;
-            Properties.Settings.Default.Save();
-            MainForm bar = StartBar();
-            try
+            OnUiThread(() =>
             {
-                FloatingText[] repeats = null;
-                Assert.True(Pump(() =>
+                Reset();
+                Properties.Settings.Default.RepeatMode = true;
+                Properties.Settings.Default.RepeatCount = 2;
+                Properties.Settings.Default.ScrollDistance = 60;
+                Properties.Settings.Default.Save();
+                MainForm bar = StartBar();
+                try
                 {
-                    lock (data.FloatingTexts)
-                        repeats = data.FloatingTexts.Where(ft => ft.IsRepeat).ToArray();
-                    return repeats.Length >= 2;
-                }, 20000));
-                Assert.DoesNotContain(data.TweetList, t => t.NotYetRead);
-                var last = data.TweetList.Skip(data.TweetList.Count - 2)
-                    .Select(t => (t.Status.RetweetedStatus ?? t.Status.TweetedStatus).ID);
-                Assert.Equal(last, repeats.Take(2).Select(ft => ft.ID));
-            }
-            finally
-            {
-                Quit(bar);
-            }
+                    FloatingText[] repeats = null;
+                    Assert.True(Pump(() =>
+                    {
+                        lock (data.FloatingTexts)
+                            repeats = data.FloatingTexts.Where(ft => ft.IsRepeat).ToArray();
+                        return repeats.Length >= 2;
+                    }, 20000));
+                    Assert.DoesNotContain(data.TweetList, t => t.NotYetRead);
+                    var last = data.TweetList.Skip(data.TweetList.Count - 2)
+                        .Select(t => (t.Status.RetweetedStatus ?? t.Status.TweetedStatus).ID);
+                    Assert.Equal(last, repeats.Take(2).Select(ft => ft.ID));
+                }
+                finally
+                {
+                    Quit(bar);
+                }
+            });
         }
     }
 }

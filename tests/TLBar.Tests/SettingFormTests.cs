@@ -39,149 +39,164 @@ namespace TLBar.Tests
         [Fact]
         public void Ok_AppliesAndSavesTheValues_AndCancelChangesNothing()
         {
-            Reset();
-            MainForm bar = StartBar();
-            try
+            OnUiThread(() =>
             {
-                Assert.True(Pump(() => data.FloatingTexts.Count > 0));
-                int width = data.FloatingTexts[0].Width;
-                decimal shown = 0;
-                OpenSettings(bar, form =>
+                Reset();
+                MainForm bar = StartBar();
+                try
                 {
-                    shown = Control<NumericUpDown>(form, "numericOpacity").Value;
-                    Control<NumericUpDown>(form, "numericOpacity").Value = 50;
-                    Control<CheckBox>(form, "checkTopMost").Checked = false;
-                    Control<NumericUpDown>(form, "numericReloadPeriod").Value = 30;
-                    Control<ComboBox>(form, "comboIcon").SelectedIndex = 4;
-                    Control<Button>(form, "buttonOK").PerformClick();
-                });
-                Assert.Equal(75, shown);
-                Assert.Equal(0.5, bar.Opacity, 2);
-                Assert.False(bar.TopMost);
-                Assert.True(data.FloatingTexts[0].Width < width);
-                Properties.Settings.Default.Reload();
-                Assert.Equal(50, Properties.Settings.Default.Opacity);
-                Assert.Equal(30, Properties.Settings.Default.ReloadPeriod);
-                Assert.Equal((int)MainForm.eIconViewMode.None, Properties.Settings.Default.IconViewMode);
+                    Assert.True(Pump(() => data.FloatingTexts.Count > 0));
+                    int width = data.FloatingTexts[0].Width;
+                    decimal shown = 0;
+                    OpenSettings(bar, form =>
+                    {
+                        shown = Control<NumericUpDown>(form, "numericOpacity").Value;
+                        Control<NumericUpDown>(form, "numericOpacity").Value = 50;
+                        Control<CheckBox>(form, "checkTopMost").Checked = false;
+                        Control<NumericUpDown>(form, "numericReloadPeriod").Value = 30;
+                        Control<ComboBox>(form, "comboIcon").SelectedIndex = 4;
+                        Control<Button>(form, "buttonOK").PerformClick();
+                    });
+                    Assert.Equal(75, shown);
+                    Assert.Equal(0.5, bar.Opacity, 2);
+                    Assert.False(bar.TopMost);
+                    Assert.True(data.FloatingTexts[0].Width < width);
+                    Properties.Settings.Default.Reload();
+                    Assert.Equal(50, Properties.Settings.Default.Opacity);
+                    Assert.Equal(30, Properties.Settings.Default.ReloadPeriod);
+                    Assert.Equal((int)MainForm.eIconViewMode.None, Properties.Settings.Default.IconViewMode);
 
-                OpenSettings(bar, form =>
+                    OpenSettings(bar, form =>
+                    {
+                        Control<NumericUpDown>(form, "numericOpacity").Value = 20;
+                        Control<Button>(form, "buttonCancel").PerformClick();
+                    });
+                    Assert.Equal(0.5, bar.Opacity, 2);
+                }
+                finally
                 {
-                    Control<NumericUpDown>(form, "numericOpacity").Value = 20;
-                    Control<Button>(form, "buttonCancel").PerformClick();
-                });
-                Assert.Equal(0.5, bar.Opacity, 2);
-            }
-            finally
-            {
-                Quit(bar);
-            }
+                    Quit(bar);
+                }
+            });
         }
 
         [Fact]
         public void Apply_AppliesWithoutClosing()
         {
-            Reset();
-            MainForm bar = StartBar();
-            try
+            OnUiThread(() =>
             {
-                double applied = 0;
-                bool open = false;
-                OpenSettings(bar, form =>
+                Reset();
+                MainForm bar = StartBar();
+                try
                 {
-                    Control<NumericUpDown>(form, "numericOpacity").Value = 40;
-                    Control<Button>(form, "buttonApply").PerformClick();
-                    applied = bar.Opacity;
-                    open = form.Visible;
-                    Control<Button>(form, "buttonCancel").PerformClick();
-                });
-                Assert.Equal(0.4, applied, 2);
-                Assert.True(open);
-            }
-            finally
-            {
-                Quit(bar);
-            }
+                    double applied = 0;
+                    bool open = false;
+                    OpenSettings(bar, form =>
+                    {
+                        Control<NumericUpDown>(form, "numericOpacity").Value = 40;
+                        Control<Button>(form, "buttonApply").PerformClick();
+                        applied = bar.Opacity;
+                        open = form.Visible;
+                        Control<Button>(form, "buttonCancel").PerformClick();
+                    });
+                    Assert.Equal(0.4, applied, 2);
+                    Assert.True(open);
+                }
+                finally
+                {
+                    Quit(bar);
+                }
+            });
         }
 
         [Fact]
         public void ChoosingAList_ShowsItsPosts_AndHomeBringsTheTimelineBack()
         {
-            Reset();
-            MainForm bar = StartBar();
-            try
+            OnUiThread(() =>
             {
-                OpenSettings(bar, form =>
+                Reset();
+                MainForm bar = StartBar();
+                try
                 {
-                    Control<RadioButton>(form, "radioList").Checked = true;
-                    Control<ComboBox>(form, "comboLists").SelectedIndex = 0;
-                    Control<Button>(form, "buttonOK").PerformClick();
-                });
-                Assert.NotEmpty(data.TweetList);
-                Assert.All(data.TweetList, t => Assert.Equal("keijiban", t.Status.TweetedStatus.User.Screen_name));
-                Assert.Equal("5001", Properties.Settings.Default.FilterListId);
+                    OpenSettings(bar, form =>
+                    {
+                        Control<RadioButton>(form, "radioList").Checked = true;
+                        Control<ComboBox>(form, "comboLists").SelectedIndex = 0;
+                        Control<Button>(form, "buttonOK").PerformClick();
+                    });
+                    Assert.NotEmpty(data.TweetList);
+                    Assert.All(data.TweetList, t => Assert.Equal("keijiban", t.Status.TweetedStatus.User.Screen_name));
+                    Assert.Equal("5001", Properties.Settings.Default.FilterListId);
 
-                OpenSettings(bar, form =>
+                    OpenSettings(bar, form =>
+                    {
+                        Control<RadioButton>(form, "radioHome").Checked = true;
+                        Control<Button>(form, "buttonOK").PerformClick();
+                    });
+                    Assert.Contains(data.TweetList, t => t.Status.TweetedStatus.User.Screen_name == "scroll_jiro");
+                }
+                finally
                 {
-                    Control<RadioButton>(form, "radioHome").Checked = true;
-                    Control<Button>(form, "buttonOK").PerformClick();
-                });
-                Assert.Contains(data.TweetList, t => t.Status.TweetedStatus.User.Screen_name == "scroll_jiro");
-            }
-            finally
-            {
-                Quit(bar);
-            }
+                    Quit(bar);
+                }
+            });
         }
 
         [Fact]
         public void SigningInAgain_ShowsTheNewUser_AndTheBarReloadsTheHomeTimeline()
         {
-            Reset();
-            Properties.Settings.Default.AccessToken = "1002-hanako-token";
-            Properties.Settings.Default.AccessTokenSecret = "hanako-token-secret";
-            Properties.Settings.Default.Save();
-            MainForm bar = StartBar();
-            try
+            OnUiThread(() =>
             {
-                string before = null, after = null;
-                OpenSettings(bar, form =>
+                Reset();
+                Properties.Settings.Default.AccessToken = "1002-hanako-token";
+                Properties.Settings.Default.AccessTokenSecret = "hanako-token-secret";
+                Properties.Settings.Default.Save();
+                MainForm bar = StartBar();
+                try
                 {
-                    before = Control<Label>(form, "labelUser").Text;
-                    Control<TabControl>(form, "tabControl1").SelectedIndex = 1;
-                    Control<Button>(form, "buttonAuth").PerformClick();
-                    after = Control<Label>(form, "labelUser").Text;
-                    Control<Button>(form, "buttonCancel").PerformClick();
-                });
-                Assert.StartsWith("掲示板花子", before);
-                Assert.StartsWith("電光太郎", after);
-                Assert.Equal(Token, Properties.Settings.Default.AccessToken);
-                Assert.Equal(MainForm.eFilterMode.Home, Field<MainForm.eFilterMode>(bar, "filterMode"));
-                Assert.NotEmpty(data.TweetList);
-            }
-            finally
-            {
-                Quit(bar);
-            }
+                    string before = null, after = null;
+                    OpenSettings(bar, form =>
+                    {
+                        before = Control<Label>(form, "labelUser").Text;
+                        Control<TabControl>(form, "tabControl1").SelectedIndex = 1;
+                        Control<Button>(form, "buttonAuth").PerformClick();
+                        after = Control<Label>(form, "labelUser").Text;
+                        Control<Button>(form, "buttonCancel").PerformClick();
+                    });
+                    Assert.StartsWith("掲示板花子", before);
+                    Assert.StartsWith("電光太郎", after);
+                    Assert.Equal(Token, Properties.Settings.Default.AccessToken);
+                    Assert.Equal(MainForm.eFilterMode.Home, Field<MainForm.eFilterMode>(bar, "filterMode"));
+                    Assert.NotEmpty(data.TweetList);
+                }
+                finally
+                {
+                    Quit(bar);
+                }
+            });
         }
 
         [Fact]
         public void ValuesOutOfRange_ReachTheSettingsWithinRange()
         {
-            Reset();
-            Properties.Settings.Default.ReloadPeriod = 1;
-            Properties.Settings.Default.RepeatCount = 1000;
-            Properties.Settings.Default.Save();
-            MainForm bar = StartBar();
-            try
+            OnUiThread(() =>
             {
-                OpenSettings(bar, form => Control<Button>(form, "buttonOK").PerformClick());
-                Assert.Equal(10, Properties.Settings.Default.ReloadPeriod);
-                Assert.Equal(100, Properties.Settings.Default.RepeatCount);
-            }
-            finally
-            {
-                Quit(bar);
-            }
+                Reset();
+                Properties.Settings.Default.ReloadPeriod = 1;
+                Properties.Settings.Default.RepeatCount = 1000;
+                Properties.Settings.Default.Save();
+                MainForm bar = StartBar();
+                try
+                {
+                    OpenSettings(bar, form => Control<Button>(form, "buttonOK").PerformClick());
+                    Assert.Equal(10, Properties.Settings.Default.ReloadPeriod);
+                    Assert.Equal(100, Properties.Settings.Default.RepeatCount);
+                }
+                finally
+                {
+                    Quit(bar);
+                }
+            });
         }
     }
 }

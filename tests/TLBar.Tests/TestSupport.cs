@@ -1,10 +1,13 @@
 using System;
 using System.Collections;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Net;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 using System.Text.RegularExpressions;
+using System.Threading;
 using System.Windows.Forms;
 using TLBar.Twitter;
 using Xunit;
@@ -25,10 +28,48 @@ namespace TLBar.Tests
 
         const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
 
+        static readonly BlockingCollection<Action> uiWork = new BlockingCollection<Action>();
+
         static TestSupport()
         {
             // An exception in an event handler fails the test instead of opening a dialog.
             Application.SetUnhandledExceptionMode(UnhandledExceptionMode.ThrowException);
+            Thread ui = new Thread(() =>
+            {
+                foreach (Action work in uiWork.GetConsumingEnumerable())
+                    work();
+            });
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.IsBackground = true;
+            ui.Start();
+        }
+
+        /// <summary>
+        /// Runs a test on the one thread that all the tests' windows live on, as a program's
+        /// windows live on its main thread; Mono's X11 driver crashes when other threads pump
+        /// their messages.
+        /// </summary>
+        public static void OnUiThread(Action test)
+        {
+            Exception error = null;
+            using (ManualResetEventSlim done = new ManualResetEventSlim())
+            {
+                uiWork.Add(() =>
+                {
+                    try
+                    {
+                        test();
+                    }
+                    catch (Exception e)
+                    {
+                        error = e;
+                    }
+                    done.Set();
+                });
+                done.Wait();
+            }
+            if (error != null)
+                ExceptionDispatchInfo.Capture(error).Throw();
         }
 
         /// <summary>
@@ -39,6 +80,8 @@ namespace TLBar.Tests
         {
             Properties.Settings s = Properties.Settings.Default;
             s.Reset();
+            // Room for the posts that earlier runs against the same stand-in have added.
+            s.ReloadCount = 200;
             if (signedIn)
             {
                 s.AccessToken = Token;
@@ -62,7 +105,7 @@ namespace TLBar.Tests
                 if (watch.ElapsedMilliseconds > milliseconds)
                     return false;
                 Application.DoEvents();
-                System.Threading.Thread.Sleep(10);
+                Thread.Sleep(10);
             }
             return true;
         }
@@ -131,7 +174,7 @@ namespace TLBar.Tests
     /// </summary>
     sealed class DialogDriver : IDisposable
     {
-        readonly Timer timer = new Timer { Interval = 100 };
+        readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
         public readonly List<string> Captions = new List<string>();
 
         public DialogDriver(Action<Form> onDialog = null)
