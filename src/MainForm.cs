@@ -190,8 +190,8 @@ namespace TLBar
             if (performThread!=null && performThread.IsAlive)
             {
                 StopPerformThread = true;
-                // DoEvents keeps messages flowing while waiting, because the scroll thread also
-                // calls Application.DoEvents and may be waiting for the UI thread.
+                // DoEvents keeps messages flowing while waiting, because the scroll thread may be
+                // waiting for the UI thread.
                 while (performThread.IsAlive)
                 {
                     Application.DoEvents();
@@ -235,7 +235,9 @@ namespace TLBar
             Thread.Sleep(100);
             while (!StopPerformThread)
             {
-                Application.DoEvents();
+                // No Application.DoEvents here: this thread owns no window, and under Mono all
+                // windows share one X connection, so it could take the UI thread's X events and
+                // leave the UI thread waiting for good (seen with the font dialog).
                 if (timer.GetFps() != fps)
                 {
                     timer.FPS = fps;

@@ -11,9 +11,10 @@ namespace TLBar.Tests
         CommonData data = CommonData.Instance;
 
         /// <summary>
-        /// Opens 設定 on the bar and hands the dialog to the action once.
+        /// Opens 設定 on the bar and hands the dialog to the action once; the dialogs that it opens
+        /// in turn go to otherDialog.
         /// </summary>
-        static void OpenSettings(MainForm bar, Action<SettingForm> action)
+        static void OpenSettings(MainForm bar, Action<SettingForm> action, Action<Form> otherDialog = null)
         {
             bool done = false;
             using (new DialogDriver(dialog =>
@@ -23,6 +24,10 @@ namespace TLBar.Tests
                 {
                     done = true;
                     form.BeginInvoke(new Action(() => action(form)));
+                }
+                else if (form == null && otherDialog != null)
+                {
+                    otherDialog(dialog);
                 }
                 EnterPin(dialog);
             }))
@@ -34,6 +39,15 @@ namespace TLBar.Tests
         static T Control<T>(SettingForm form, string name)
         {
             return Field<T>(form, name);
+        }
+
+        /// <summary>
+        /// Picks IPAGothic in the font dialog and presses OK.
+        /// </summary>
+        static void ChooseIpaGothic(Form fontDialog)
+        {
+            fontDialog.Controls.OfType<ListBox>().First(list => list.Items.Contains("IPAGothic")).SelectedItem = "IPAGothic";
+            ((Button)fontDialog.AcceptButton).PerformClick();
         }
 
         [Fact]
@@ -48,30 +62,42 @@ namespace TLBar.Tests
                     Assert.True(Pump(() => data.FloatingTexts.Count > 0));
                     int width = data.FloatingTexts[0].Width;
                     decimal shown = 0;
+                    string chosenFont = null;
                     OpenSettings(bar, form =>
                     {
                         shown = Control<NumericUpDown>(form, "numericOpacity").Value;
+                        Control<TabControl>(form, "tabControl1").SelectedIndex = 2;
+                        Control<Button>(form, "buttonFont").PerformClick();
+                        chosenFont = Control<Label>(form, "labelFont").Text;
                         Control<NumericUpDown>(form, "numericOpacity").Value = 50;
                         Control<CheckBox>(form, "checkTopMost").Checked = false;
                         Control<NumericUpDown>(form, "numericReloadPeriod").Value = 30;
                         Control<ComboBox>(form, "comboIcon").SelectedIndex = 4;
                         Control<Button>(form, "buttonOK").PerformClick();
-                    });
+                    }, ChooseIpaGothic);
                     Assert.Equal(75, shown);
+                    Assert.StartsWith("IPAGothic", chosenFont);
+                    Assert.Equal("IPAGothic", Field<System.Drawing.Font>(bar, "textFont").Name);
                     Assert.Equal(0.5, bar.Opacity, 2);
                     Assert.False(bar.TopMost);
                     Assert.True(data.FloatingTexts[0].Width < width);
                     Properties.Settings.Default.Reload();
                     Assert.Equal(50, Properties.Settings.Default.Opacity);
                     Assert.Equal(30, Properties.Settings.Default.ReloadPeriod);
+                    Assert.Equal("IPAGothic", Properties.Settings.Default.TextFont.Name);
                     Assert.Equal((int)MainForm.eIconViewMode.None, Properties.Settings.Default.IconViewMode);
 
+                    string keptFont = null;
                     OpenSettings(bar, form =>
                     {
                         Control<NumericUpDown>(form, "numericOpacity").Value = 20;
+                        Control<TabControl>(form, "tabControl1").SelectedIndex = 2;
+                        Control<Button>(form, "buttonFont").PerformClick();
+                        keptFont = Control<Label>(form, "labelFont").Text;
                         Control<Button>(form, "buttonCancel").PerformClick();
-                    });
+                    }, fontDialog => ((Button)fontDialog.CancelButton).PerformClick());
                     Assert.Equal(0.5, bar.Opacity, 2);
+                    Assert.Equal(chosenFont, keptFont);
                 }
                 finally
                 {
