@@ -267,8 +267,9 @@ namespace TLBar
                     mergin = (int)textFont.GetHeight() * 2;
 
                     // An empty list is filled first. If createLabel finds nothing to show, the
-                    // frame is skipped, because First() and Last() below would throw on an empty
-                    // list.
+                    // frame is skipped. The UI thread may still empty the list at any time (a
+                    // change of list), so the last and first texts are read under its lock, and
+                    // an empty list gives a default text with Left and Width 0.
                     if (commonData.FloatingTexts.Count() == 0)
                     {
                         createLabel();
@@ -278,7 +279,11 @@ namespace TLBar
                         }
                     }
 
-                    FloatingText last = commonData.FloatingTexts.Last();
+                    FloatingText last;
+                    lock (commonData.FloatingTexts)
+                    {
+                        last = commonData.FloatingTexts.LastOrDefault();
+                    }
                     // A new text is only started once the last one's right edge plus the gap is
                     // inside the window, so texts follow each other with a fixed space between
                     // them.
@@ -294,7 +299,7 @@ namespace TLBar
                             // A text that starts beyond the right edge, for example after the
                             // window was made narrower, is pulled back to the edge so it does not
                             // wait off screen.
-                            if (this.Width < commonData.FloatingTexts.First().Left)
+                            if (this.Width < commonData.FloatingTexts.FirstOrDefault().Left)
                             {
                                 FloatingText first = commonData.FloatingTexts[0];
                                 first.Left = this.Width;
@@ -709,7 +714,7 @@ namespace TLBar
                 {
                     // Repeats are only added when nothing is on screen or the last text's right
                     // edge is already inside the window.
-                    if (commonData.FloatingTexts.Count() ==0 ||  commonData.FloatingTexts.Last().Right < this.Width)
+                    if (commonData.FloatingTexts.Count() ==0 ||  commonData.FloatingTexts.LastOrDefault().Right < this.Width)
                     {
                         // リピート処理
                         lock (commonData.TweetList)

@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using TLBar.Twitter;
 using Xunit;
@@ -148,6 +149,45 @@ namespace TLBar.Tests
                 }
                 finally
                 {
+                    Quit(bar);
+                }
+            });
+        }
+
+        [Fact]
+        public void Texts_EmptiedWhileTheBarScrolls_KeepScrollingWithoutAnError()
+        {
+            OnUiThread(() =>
+            {
+                Reset();
+                Properties.Settings.Default.RepeatMode = true;
+                Properties.Settings.Default.Save();
+                MainForm bar = StartBar();
+                bool stop = false;
+                // Empties the texts as a change of list does (forcedReload), each time the scroll
+                // thread has added one.
+                Thread clearer = new Thread(() =>
+                {
+                    while (!stop)
+                        if (data.FloatingTexts.Count > 0)
+                            lock (data.FloatingTexts)
+                                data.FloatingTexts.Clear();
+                });
+                try
+                {
+                    using (DialogDriver driver = new DialogDriver())
+                    {
+                        clearer.Start();
+                        Wait(3000);
+                        stop = true;
+                        clearer.Join();
+                        Assert.True(Pump(() => data.FloatingTexts.Count > 0), "the scroll thread has ended");
+                        Assert.Empty(driver.Captions);
+                    }
+                }
+                finally
+                {
+                    stop = true;
                     Quit(bar);
                 }
             });
