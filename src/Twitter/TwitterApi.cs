@@ -93,8 +93,8 @@ namespace TLBar.Twitter {
             string result = auth.Get( HOME_TIMELINE_URL, parameters );
 
             // The timeline text can carry the entity for character 11 (vertical tab), a control
-            // character that may not be valid in JSON; it is removed before parsing. The list
-            // timeline below does not do this.
+            // character that may not be valid in JSON; it is removed before parsing, here and in
+            // the list timeline below.
             result = result.Replace( "&#11;", "" );
 
             dynamic json;
@@ -164,6 +164,8 @@ namespace TLBar.Twitter {
                 parameters.Add( "since_id", since_id );
 
             string result = auth.Get( LISTS_STATUSES_URL, parameters );
+
+            result = result.Replace( "&#11;", "" );
 
             dynamic json;
 

@@ -197,7 +197,8 @@ class StandIn
         return json;
     }
 
-    static string Entities(string text) => text.Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;");
+    // Like Twitter, also writes the vertical tab as its character entity.
+    static string Entities(string text) => text.Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;").Replace("\v", "&#11;");
 
     static JsonObject UserJson(User user, HttpListenerRequest request) => new()
     {

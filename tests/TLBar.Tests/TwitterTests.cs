@@ -106,6 +106,8 @@ namespace TLBar.Tests
                 var posts = api.GetListStatuses(friends.ID, 200);
                 Assert.NotEmpty(posts);
                 Assert.All(posts, s => Assert.Equal("keijiban", s.TweetedStatus.User.Screen_name));
+                // Its vertical tab comes as the character entity, which is dropped as in the home timeline.
+                Assert.Equal("午後の予定会議は三時からです。", posts.Single(s => s.TweetedStatus.ID == "20006").TweetedStatus.Text);
             });
         }
 
