@@ -136,11 +136,11 @@ namespace TLBar
 
         public string GetToolTipText()
         {
-            // The line breaks in Text are kept here. "hh" is a 12-hour hour with no AM/PM marker,
-            // so 13:05 shows as 01:05. "/" becomes the current culture's date separator. The
-            // result ends with a newline.
+            // The line breaks in Text are kept here. "HH" is the 24-hour hour, so 13:05 shows as
+            // 13:05. "/" becomes the current culture's date separator. The result ends with a
+            // newline.
             string tooltiptext = this.Text + Environment.NewLine +
-                        "--" + Environment.NewLine + this.CreatedAt.ToString("yyyy/MM/dd hh:mm:ss")
+                        "--" + Environment.NewLine + this.CreatedAt.ToString("yyyy/MM/dd HH:mm:ss")
                         + " via " + this.Via + Environment.NewLine;
             return tooltiptext;
         }

@@ -234,6 +234,13 @@ namespace TLBar.Tests
         }
 
         [Fact]
+        public void ToolTip_ShowsAnAfternoonTimeAsSuch()
+        {
+            FloatingText ft = new FloatingText() { Text = "本文", Via = "web", CreatedAt = new DateTime(2026, 12, 1, 13, 5, 0) };
+            Assert.Contains(" 13:05:00 via web", ft.GetToolTipText());
+        }
+
+        [Fact]
         public void RepeatMode_ScrollsTheLastPostsAgainOnceAllAreRead()
         {
             OnUiThread(() =>
