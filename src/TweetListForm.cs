@@ -169,8 +169,10 @@ namespace TLBar {
 			tsmi3.Text = "ツイートをブラウザで開く(&B)";
 			tsmi3.Click += delegate(object sender, EventArgs e) {
 				foreach(ListViewItem item in this.listView1.SelectedItems) {
+					// A retweet's user name is "original(RT:retweeter)"; the address takes the
+					// original poster, whose post the ID is.
 					Process.Start("https://twitter.com/" + 
-						item.SubItems[this.listView1.Columns.IndexOfKey("username")].Text + "/status/" + 
+						item.SubItems[this.listView1.Columns.IndexOfKey("username")].Text.Split('(')[0] + "/status/" + 
 						item.SubItems[this.listView1.Columns.IndexOfKey("id")].Text);
 					break;
 				}
@@ -181,7 +183,7 @@ namespace TLBar {
 			tsmi4.Click += delegate(object sender, EventArgs e) {
 				foreach(ListViewItem item in this.listView1.SelectedItems) {
 					Process.Start("https://twitter.com/" +
-						item.SubItems[this.listView1.Columns.IndexOfKey("username")].Text);
+						item.SubItems[this.listView1.Columns.IndexOfKey("username")].Text.Split('(')[0]);
 					break;
 				}
 			};
@@ -212,16 +214,21 @@ namespace TLBar {
 				LinearGradientMode.Horizontal);
 			brush.GammaCorrection = true;
 			graphic.FillRectangle(brush, this.listView1.ClientRectangle);
-			graphic.FillRectangle(new SolidBrush(this.backColor2),
-				new Rectangle(this.listView1.ClientRectangle.Right, 0,
-				bitmap.Width - this.listView1.ClientRectangle.Width, 1));
+			using(var brushEnd = new SolidBrush(this.backColor2)) {
+				graphic.FillRectangle(brushEnd,
+					new Rectangle(this.listView1.ClientRectangle.Right, 0,
+					bitmap.Width - this.listView1.ClientRectangle.Width, 1));
+			}
 			brush.Dispose();
+			graphic.Dispose();
 
+			var bitmapOld = this.listView1.BackgroundImage;
 			this.listView1.Visible = false;
 			this.listView1.BeginUpdate();
 			this.listView1.BackgroundImage = bitmap;
 			this.listView1.EndUpdate();
 			this.listView1.Visible = true;
+			if(bitmapOld != null) bitmapOld.Dispose();
 		}
 
 		/// <summary>
@@ -309,11 +316,14 @@ namespace TLBar {
 			brush.GammaCorrection = true;
 			graphic.FillRectangle(brush, this.listView1.ClientRectangle);
 			brush.Dispose();
+			graphic.Dispose();
 
+			var bitmapOld = this.listView1.BackgroundImage;
 			this.listView1.BeginUpdate();
 			this.listView1.BackgroundImage = bitmap;
 			this.listView1.BackgroundImageTiled = true;
 			this.listView1.EndUpdate();
+			if(bitmapOld != null) bitmapOld.Dispose();
 		}
 
 		#region ListView Event
@@ -335,9 +345,12 @@ namespace TLBar {
 				Pen pen = new Pen(color);
 
 				int adjust = 0;
-				e.Graphics.FillRectangle(new SolidBrush(Color.FromArgb(64, SystemColors.Highlight)),
-					e.Bounds.Left + 2 + adjust, e.Bounds.Top + 2 + adjust,
-					e.Bounds.Width + 0 - 6 - adjust * 2, e.Bounds.Height - 6 - adjust * 2);
+				using(var fill = new SolidBrush(Color.FromArgb(64, SystemColors.Highlight))) {
+					e.Graphics.FillRectangle(fill,
+						e.Bounds.Left + 2 + adjust, e.Bounds.Top + 2 + adjust,
+						e.Bounds.Width + 0 - 6 - adjust * 2, e.Bounds.Height - 6 - adjust * 2);
+				}
+				pen.Dispose();
 			}
 
 			// フォーカスを受けているので二重割りで四角を描画.
@@ -402,10 +415,10 @@ namespace TLBar {
 				var fontHeavy = new Font(e.Item.Font, FontStyle.Bold);
 				// Each text block is clipped to its own rectangle so long names or bodies cannot
 				// spill into neighbouring areas.
-				e.Graphics.Clip = new Region(rectName);
+				e.Graphics.SetClip(rectName);
 				e.Graphics.DrawString(itemname, fontHeavy, brush, rectName);
 				var fontRegular = new Font(e.Item.Font, FontStyle.Regular);
-				e.Graphics.Clip = new Region(rectContext);
+				e.Graphics.SetClip(rectContext);
 				e.Graphics.DrawString(text, fontRegular, brush, rectContext);
 
 				// The dot is drawn only for entries whose mark is neither "未" nor "削", the two
@@ -418,8 +431,9 @@ namespace TLBar {
 					var point = new Rectangle(rectText.Right - 10 - 4, rectText.Y, 10, 10);
 					var gradeOther = new LinearGradientBrush(point, colorBegin,
 						colorEnd, LinearGradientMode.ForwardDiagonal);
-					e.Graphics.Clip = new Region(point);
+					e.Graphics.SetClip(point);
 					e.Graphics.FillEllipse(gradeOther, point);
+					gradeOther.Dispose();
 				}
 
 				// リンク.
@@ -457,8 +471,12 @@ namespace TLBar {
 					}
 				}
 				format.Dispose();
+				brush.Dispose();
+				fontHeavy.Dispose();
+				fontRegular.Dispose();
 			}
 			e.Graphics.Clip = clip;
+			clip.Dispose();
 		}
 
 		private void listView1_SelectedIndexChanged(object sender, EventArgs e) {
@@ -594,10 +612,11 @@ namespace TLBar {
 							var bitmap = new Bitmap(imageListSize.Width, imageListSize.Height);
 							var graphics = Graphics.FromImage(bitmap);
 							graphics.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
-							graphics.DrawImage(
-								CommonGraphics.drawProfileImage(MainForm.eIconViewMode.Bigger, 48,
-								CommonGraphics.getUserProfileImage(imageurl), true),
-								(imageListSize.Width - 48) / 2, 2);
+							using(var profileImage = CommonGraphics.drawProfileImage(MainForm.eIconViewMode.Bigger, 48,
+								CommonGraphics.getUserProfileImage(imageurl), true)) {
+								graphics.DrawImage(profileImage, (imageListSize.Width - 48) / 2, 2);
+							}
+							graphics.Dispose();
 							this.imageList1.Images.Add(imageurl, bitmap);
 						}
 						var itemNew = new ListViewItem(itemToAdd, this.imageList1.Images.IndexOfKey(imageurl));
