@@ -56,6 +56,7 @@ namespace TLBar
                 // target.
                 g.DrawImage(image, 0, 0, image.Width, image.Height);
 
+                path.Dispose();
                 g.Dispose();
             }
         }

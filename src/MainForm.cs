@@ -348,6 +348,7 @@ namespace TLBar
                                             }
                                         }
                                     }
+                                    commonData.FloatingTexts[i].Image.Dispose();
                                     commonData.FloatingTexts.Remove(commonData.FloatingTexts[i]);
                                 }
                                 if (StopPerformThread == true)
@@ -455,17 +456,23 @@ namespace TLBar
 
             if (notYetReadVisible == true)
             {
-                Font fnt = new Font(textFont.FontFamily, 10.5f, FontStyle.Bold);
-                String text = "[未読数：" + notYetReadCount + "]";
-                SizeF size = g.MeasureString(text, fnt);
-                g.DrawString(text, fnt, new SolidBrush(textColor), new PointF(this.Width - size.Width, this.Height - size.Height));
+                using (Font fnt = new Font(textFont.FontFamily, 10.5f, FontStyle.Bold))
+                using (SolidBrush brush = new SolidBrush(textColor))
+                {
+                    String text = "[未読数：" + notYetReadCount + "]";
+                    SizeF size = g.MeasureString(text, fnt);
+                    g.DrawString(text, fnt, brush, new PointF(this.Width - size.Width, this.Height - size.Height));
+                }
             }
 
             if (scrollPause == true)
             {
-                Font fnt = new Font(textFont.FontFamily, 10.5f, FontStyle.Bold);
-                String text = "[PAUSE]";
-                g.DrawString(text, fnt, new SolidBrush(textColor), new PointF(1, 1));
+                using (Font fnt = new Font(textFont.FontFamily, 10.5f, FontStyle.Bold))
+                using (SolidBrush brush = new SolidBrush(textColor))
+                {
+                    String text = "[PAUSE]";
+                    g.DrawString(text, fnt, brush, new PointF(1, 1));
+                }
             }
         }
 
@@ -545,8 +552,13 @@ namespace TLBar
                         };
                         lock (commonData.TweetList)
                         {
-                            commonData.TweetList.Add(tweet);
-                            newTweet = true;
+                            // Checked again under the lock that adds it: a reload on another
+                            // thread may have added the same post since the check above.
+                            if (!commonData.TweetList.Exists(tw => tw.Status != null && tw.Status.TweetedStatus.ID == tweet.Status.TweetedStatus.ID))
+                            {
+                                commonData.TweetList.Add(tweet);
+                                newTweet = true;
+                            }
                         }
                     }
                     j--;
@@ -777,6 +789,8 @@ namespace TLBar
                                                 new Rectangle(0, 0, ft.Image.Width, ft.Image.Height),
                                                 0, 0, ft.Image.Width, ft.Image.Height, GraphicsUnit.Pixel, ia);
                                     g.Dispose();
+                                    ia.Dispose();
+                                    ft.Image.Dispose();
                                     ft.Image = bmp;
                                     ft.Left = left;
                                     ft.Top = (this.Height - ft.Height) / 2;
