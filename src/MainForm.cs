@@ -255,9 +255,12 @@ namespace TLBar
                 {
                     // While paused, positions stay as they are but the form is still invalidated
                     // each frame so the "[PAUSE]" mark and the unread count keep being drawn.
+                    // The repaint is asked for on the UI thread: under Mono, Invalidate changes the
+                    // window's invalid region without a lock while the UI thread paints with it,
+                    // which ended the program or stopped the bar's repaints for good.
                     if (scrollPause == true)
                     {
-                        this.Invalidate();
+                        this.BeginInvoke(new MethodInvoker(this.Invalidate));
                         continue;
                     }
 
@@ -373,7 +376,7 @@ namespace TLBar
                         if (updateInvalide == false)
                         {
                             updateInvalide = true;
-                            this.Invalidate();
+                            this.BeginInvoke(new MethodInvoker(this.Invalidate));
                         }
                         timer.CalcFps();
                     }
