@@ -88,7 +88,7 @@ namespace TLBar
                 return scaled;
             }
             Bitmap target = new Bitmap(size, size, PixelFormat.Format32bppArgb);
-            EvsatorGraphics.Kadomarizr(target, scaled, size / 8);
+            EvsatorGraphics.DrawRoundedImage(target, scaled, size / 8);
             scaled.Dispose();
             return target;
         }

@@ -14,10 +14,10 @@ namespace TLBar
         /// <summary> 
         /// 角丸でイメージ描画する
         /// </summary> 
-        /// <param name="target">角丸の問題</param> 
+        /// <param name="target">描画先のイメージ</param> 
         /// <param name="image">パネルの背景イメージ</param> 
         /// <param name="radius">楕円の半径となる値</param> 
-        public static void Kadomarizr
+        public static void DrawRoundedImage
             (Image target, Image image, int radius)
         {
             using (Graphics g = Graphics.FromImage(target))

@@ -99,7 +99,7 @@ namespace TLBar
         /// non-public Handle property by reflection. Without a saved access token, authorisation is
         /// asked for first, and if it fails nothing else is started.
         /// </summary>
-        private void Form1_Load(object sender, EventArgs e)
+        private void MainForm_Load(object sender, EventArgs e)
         {
             // Mono's ToolTip has no Handle member, so InvokeMember throws MissingMethodException
             // there; the tooltip then keeps its default width and the start goes on.
@@ -124,8 +124,8 @@ namespace TLBar
             // without it.
             try
             {
-                TwitterStatus.UserStatus as1 = twitterApi.GetAuthUserStatus();
-                CommonGraphics.readProfileImage(as1.ProfileImageUrl);
+                TwitterStatus.UserStatus userStatus = twitterApi.GetAuthUserStatus();
+                CommonGraphics.readProfileImage(userStatus.ProfileImageUrl);
             }
             catch {
             }
@@ -144,15 +144,15 @@ namespace TLBar
             // The small post form stays at the top right corner of the bar and follows it when the
             // bar is moved or resized. The bar has no border, so its client area starts at its
             // Location; Mono's PointToScreen still gives the old place while Move and Resize run.
-            this.FormClosing += (object as1, FormClosingEventArgs y) =>
+            this.FormClosing += (object o, FormClosingEventArgs args) =>
             {
                 simplePostForm.Close();
             };
-            this.Move += (object as2, EventArgs y) =>
+            this.Move += (object o, EventArgs args) =>
             {
                 simplePostForm.Location = new Point(Right - simplePostForm.Width, Top);
             };
- 			this.Resize += (object as2, EventArgs y) =>
+ 			this.Resize += (object o, EventArgs args) =>
             {
                 simplePostForm.AutoResize(ClientRectangle);
                 simplePostForm.Location = new Point(Right - simplePostForm.Width, Top);
@@ -171,7 +171,7 @@ namespace TLBar
         /// Close with BeginInvoke, so the form only really closes, and saves its place and size,
         /// once the post list form is gone and the scroll thread has ended.
         /// </summary>
-        private void Form1_FormClosing(object sender, FormClosingEventArgs e)
+        private void MainForm_FormClosing(object sender, FormClosingEventArgs e)
         {
             if (tweetlistForm != null && !tweetlistForm.IsDisposed)
             {
@@ -219,11 +219,11 @@ namespace TLBar
         private Thread performThread;
 
         /// <summary>
-        /// Scroll loop run on the background thread started in Form1_Load. Each pass waits for the
-        /// next frame, moves every floating text left by scrollDistance pixels, adds a new text
+        /// Scroll loop run on the background thread started in MainForm_Load. Each pass waits for
+        /// the next frame, moves every floating text left by scrollDistance pixels, adds a new text
         /// once the last one has cleared the right edge by the margin, and drops texts that have
-        /// left on the left side. It runs until StopPerformThread is set, which Form1_FormClosing
-        /// does and then waits for.
+        /// left on the left side. It runs until StopPerformThread is set, which
+        /// MainForm_FormClosing does and then waits for.
         /// </summary>
         private void Perform()
         {

@@ -44,7 +44,7 @@ namespace TLBar {
 			this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
 			this.Name = "TweetListForm";
 			this.Text = "Form6";
-			this.Load += new System.EventHandler(this.Form6_Load);
+			this.Load += new System.EventHandler(this.TweetListForm_Load);
 			this.ResumeLayout(false);
 		}
 
@@ -120,14 +120,14 @@ namespace TLBar {
 			this.listView1.BackgroundImageTiled = true;
 
 			var cms = new ContextMenuStrip();
-			var tsmi1 = new ToolStripMenuItem();
-			tsmi1.Text = "ツイート一覧を閉じる(&Q)";
-			tsmi1.Click += delegate(object sender, EventArgs e) { this.Close(); };
-			cms.Items.Add(tsmi1);
+			var closeList = new ToolStripMenuItem();
+			closeList.Text = "ツイート一覧を閉じる(&Q)";
+			closeList.Click += delegate(object sender, EventArgs e) { this.Close(); };
+			cms.Items.Add(closeList);
 			cms.Items.Add(new ToolStripSeparator());
-			var tsmi2 = new ToolStripMenuItem();
-			tsmi2.Text = "ツイートを別ウィンドウで開く(&T)";
-			tsmi2.Click += delegate(object sender, EventArgs e) {
+			var openDetail = new ToolStripMenuItem();
+			openDetail.Text = "ツイートを別ウィンドウで開く(&T)";
+			openDetail.Click += delegate(object sender, EventArgs e) {
 				foreach(ListViewItem item in this.listView1.SelectedItems) {
 					var form = new TweetDetailForm();
 					// The detail window opens 4 pixels right of this form, level with the clicked
@@ -164,10 +164,10 @@ namespace TLBar {
 					break;
 				}
 			};
-			cms.Items.Add(tsmi2);
-			var tsmi3 = new ToolStripMenuItem();
-			tsmi3.Text = "ツイートをブラウザで開く(&B)";
-			tsmi3.Click += delegate(object sender, EventArgs e) {
+			cms.Items.Add(openDetail);
+			var openTweetInBrowser = new ToolStripMenuItem();
+			openTweetInBrowser.Text = "ツイートをブラウザで開く(&B)";
+			openTweetInBrowser.Click += delegate(object sender, EventArgs e) {
 				foreach(ListViewItem item in this.listView1.SelectedItems) {
 					// A retweet's user name is "original(RT:retweeter)"; the address takes the
 					// original poster, whose post the ID is.
@@ -177,22 +177,22 @@ namespace TLBar {
 					break;
 				}
 			};
-			cms.Items.Add(tsmi3);
-			var tsmi4 = new ToolStripMenuItem();
-			tsmi4.Text = "ホームをブラウザで開く(&B)";
-			tsmi4.Click += delegate(object sender, EventArgs e) {
+			cms.Items.Add(openTweetInBrowser);
+			var openHomeInBrowser = new ToolStripMenuItem();
+			openHomeInBrowser.Text = "ホームをブラウザで開く(&B)";
+			openHomeInBrowser.Click += delegate(object sender, EventArgs e) {
 				foreach(ListViewItem item in this.listView1.SelectedItems) {
 					Process.Start("https://twitter.com/" +
 						item.SubItems[this.listView1.Columns.IndexOfKey("username")].Text.Split('(')[0]);
 					break;
 				}
 			};
-			cms.Items.Add(tsmi4);
+			cms.Items.Add(openHomeInBrowser);
 			this.listView1.ContextMenuStrip = cms;
 
 			// イベントハンドラ.
 			this.listView1.SelectedIndexChanged += new EventHandler(listView1_SelectedIndexChanged);
-			this.SizeChanged += new EventHandler(Form6_SizeChanged);
+			this.SizeChanged += new EventHandler(TweetListForm_SizeChanged);
 			// Mouse events on the list are passed to the form so the drag mover and resizer also
 			// work over the list area.
 			this.listView1.MouseDown += new MouseEventHandler((sender, e) => this.OnMouseDown(e));
@@ -248,12 +248,12 @@ namespace TLBar {
 		/// The single visible column is kept as wide as the client area so each row spans the
 		/// panel.
 		/// </summary>
-		private void Form6_SizeChanged(object sender, EventArgs e) {
+		private void TweetListForm_SizeChanged(object sender, EventArgs e) {
 			// ListView.
 			this.listView1.Columns["tweet"].Width = this.listView1.ClientSize.Width;
 		}
 
-		private void Form6_Load(object sender, EventArgs e) {
+		private void TweetListForm_Load(object sender, EventArgs e) {
 			// Owner draw.
 			this.listView1.OwnerDraw = true;
 			this.listView1.DrawSubItem += new DrawListViewSubItemEventHandler(listView1_DrawSubItem);
@@ -428,11 +428,11 @@ namespace TLBar {
 					// 新着で無いか消されていない場合.
 					var colorBegin = Color.Cyan;
 					var colorEnd = Color.Black;
-					var point = new Rectangle(rectText.Right - 10 - 4, rectText.Y, 10, 10);
-					var gradeOther = new LinearGradientBrush(point, colorBegin,
+					var rectMark = new Rectangle(rectText.Right - 10 - 4, rectText.Y, 10, 10);
+					var gradeOther = new LinearGradientBrush(rectMark, colorBegin,
 						colorEnd, LinearGradientMode.ForwardDiagonal);
-					e.Graphics.SetClip(point);
-					e.Graphics.FillEllipse(gradeOther, point);
+					e.Graphics.SetClip(rectMark);
+					e.Graphics.FillEllipse(gradeOther, rectMark);
 					gradeOther.Dispose();
 				}
 

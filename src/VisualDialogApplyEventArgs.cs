@@ -117,5 +117,5 @@ namespace TLBar
     /// <summary>
     /// Handler type for the visual dialog's apply event.
     /// </summary>
-    public delegate void FontDialogApplyEventHandler(object sender, VisualDialogApplyEventArgs a);
+    public delegate void VisualDialogApplyEventHandler(object sender, VisualDialogApplyEventArgs a);
 }
