@@ -227,7 +227,7 @@ namespace TLBar
         /// </summary>
         private void Perform()
         {
-            Com.Evsator.FPSTimer timer = new FPSTimer(fps);
+            FPSTimer timer = new FPSTimer(fps);
             double backupScrollDistance = 1.0d;
             int mergin = (int)textFont.Size * 2;
             bool newTweet = false;
@@ -585,7 +585,6 @@ namespace TLBar
             {
                 String errorText = "予期していないエラーが発生しました。";
                 errorText += Environment.NewLine + ex.Message;
-                String errorText2 = errorText;
                 errorText += Environment.NewLine + "S:" + progress.ToString() + ",I:" + i.ToString() + ",C:" + count.ToString();
                 errorText += Environment.NewLine + "E:" + ex.ToString();
                 MessageBox.Show(errorText, "例外発生 - reload(Main)",
@@ -920,9 +919,9 @@ namespace TLBar
                 return;
             }
 
-            // A period of -1 for both due time and interval disables the timer without disposing
+            // Timeout.Infinite for both due time and interval disables the timer without disposing
             // it, so reloadTimerStart can use Change again later.
-            reloadTimer.Change(-1, -1);
+            reloadTimer.Change(Timeout.Infinite, Timeout.Infinite);
         }
 
         /// <summary>
@@ -957,7 +956,7 @@ namespace TLBar
                 return;
             }
 
-            updateNotYetReadTimer.Change(-1, -1);
+            updateNotYetReadTimer.Change(Timeout.Infinite, Timeout.Infinite);
         }
 
         /// <summary>

@@ -103,15 +103,14 @@ namespace TLBar
 						+ "もう一度、認証をやり直してください。" + Environment.NewLine
 						+ " " + Environment.NewLine,
 						this,
-						Screen.GetWorkingArea((Control)this).Right,
-						Screen.GetWorkingArea((Control)this).Bottom,
+						Screen.GetWorkingArea(this).Right,
+						Screen.GetWorkingArea(this).Bottom,
 						5000
 					);
 				}
 				catch (Exception ex)
 				{
-					string text = "";
-					text = "予期していないエラーが発生しました。";
+					string text = "予期していないエラーが発生しました。";
 					text += Environment.NewLine;
 					text += ex.Message;
 					MessageBox.Show(
@@ -233,7 +232,7 @@ namespace TLBar
 			switch (e.KeyChar)
 			{
 				case '\r':
-				case (char)27:
+				case (char)Keys.Escape:
 				case '\n':
 					e.Handled = true;
 					break;

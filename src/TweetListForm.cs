@@ -341,16 +341,12 @@ namespace TLBar {
 			// all drawing happens there.
 			if(e.Item.SubItems[this.listView1.Columns.IndexOfKey("selected")].Text == "1" &&
 				e.ColumnIndex == 2) {
-				Color color = Color.FromArgb(128, SystemColors.Highlight);
-				Pen pen = new Pen(color);
-
 				int adjust = 0;
 				using(var fill = new SolidBrush(Color.FromArgb(64, SystemColors.Highlight))) {
 					e.Graphics.FillRectangle(fill,
 						e.Bounds.Left + 2 + adjust, e.Bounds.Top + 2 + adjust,
 						e.Bounds.Width + 0 - 6 - adjust * 2, e.Bounds.Height - 6 - adjust * 2);
 				}
-				pen.Dispose();
 			}
 
 			// フォーカスを受けているので二重割りで四角を描画.
@@ -376,11 +372,8 @@ namespace TLBar {
 			}
 
 			if(e.ColumnIndex == 2) {
-				// ブラシと文字列の捨て型.
+				// ブラシ.
 				var brush = new SolidBrush(e.Item.ForeColor);
-				var format = new StringFormat();
-				format.Alignment = StringAlignment.Near;
-				format.LineAlignment = StringAlignment.Near;
 
 				var rect = e.Bounds;
 				// The text area starts right of the 52-pixel-wide image slot and is inset 4 to 6
@@ -391,14 +384,8 @@ namespace TLBar {
 
 				var name = e.Item.SubItems[this.listView1.Columns.IndexOfKey("name")].Text;
 				var text = e.Item.SubItems[this.listView1.Columns.IndexOfKey("tweet")].Text;
-				var datetime = e.Item.SubItems[this.listView1.Columns.IndexOfKey("datetime")].Text;
 				var username = e.Item.SubItems[this.listView1.Columns.IndexOfKey("username")].Text;
-				var source = e.Item.SubItems[this.listView1.Columns.IndexOfKey("source")].Text;
-				var source_url = e.Item.SubItems[this.listView1.Columns.IndexOfKey("source_url")].Text;
-				var mark = e.Item.SubItems[this.listView1.Columns.IndexOfKey("mark")].Text;
 				var id = e.Item.SubItems[this.listView1.Columns.IndexOfKey("id")].Text;
-				var selected = e.Item.SubItems[this.listView1.Columns.IndexOfKey("selected")].Text;
-				var profile_image_url = e.Item.SubItems[this.listView1.Columns.IndexOfKey("profile_image_url")].Text;
 
 				// 描画.
 				var rectName = new Rectangle(rectText.X, rectText.Y,
@@ -470,7 +457,6 @@ namespace TLBar {
 						}
 					}
 				}
-				format.Dispose();
 				brush.Dispose();
 				fontHeavy.Dispose();
 				fontRegular.Dispose();

@@ -135,7 +135,7 @@ namespace TLBar.Twitter {
                     } );
                 }
 
-                return ret.ToList();
+                return ret;
             }
             catch ( System.Exception e )
             {
@@ -205,7 +205,7 @@ namespace TLBar.Twitter {
                     } );
                 }
 
-                return ret.ToList();
+                return ret;
             }
             catch ( System.Exception e )
             {
@@ -253,7 +253,7 @@ namespace TLBar.Twitter {
                         );
                     }
 
-                    return ret.ToList();
+                    return ret;
                 }
                 catch ( System.Exception e )
                 {
@@ -371,14 +371,13 @@ namespace TLBar.Twitter {
         {
             TLBar.Properties.Settings Settings = TLBar.Properties.Settings.Default;
 
-            // A missing access token starts the PIN flow; AuthSetting saves new keys to the
-            // settings, so they are read again below rather than reused from the earlier snapshot.
+            // A missing access token starts the PIN flow; AuthSetting saves new keys to these same
+            // settings, so they are read below after it.
             if ( ( string.IsNullOrEmpty( (string)Settings[ "AccessToken" ] ) )
                     && ( !this.AuthSetting() ) )
                 return null;
 
-            var Settings2 = TLBar.Properties.Settings.Default;
-            var auth = new Auth( CONSUMER_KEY, CONSUMER_SECRET, ( string )Settings2[ "AccessToken" ], ( string )Settings2[ "AccessTokenSecret" ], ( string )Settings2[ "UserId" ], ( string )Settings2[ "ScreenName" ] );
+            var auth = new Auth( CONSUMER_KEY, CONSUMER_SECRET, ( string )Settings[ "AccessToken" ], ( string )Settings[ "AccessTokenSecret" ], ( string )Settings[ "UserId" ], ( string )Settings[ "ScreenName" ] );
 
             // A new Auth may belong to a different account, so the cached profile is cleared.
             this.authUserStatus = null;
