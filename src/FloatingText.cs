@@ -64,13 +64,13 @@ namespace TLBar
         /// Builds the single-line scroll text, such as "［profile／user］text via client" for
         /// ProfileAndUserName with via shown.
         /// </summary>
-        public string GetMsg(MainForm.eNameViewMode nvm, bool vvm)
+        public string GetMsg(MainForm.eNameViewMode nameViewMode, bool viaViewMode)
         {
             string msg = "";
-            if (nvm != MainForm.eNameViewMode.NoneDisplay)
+            if (nameViewMode != MainForm.eNameViewMode.NoneDisplay)
             {
                 msg += "［";
-                switch (nvm)
+                switch (nameViewMode)
                 {
                     case MainForm.eNameViewMode.ProfileName:
                         msg += this.ProfileName;
@@ -91,7 +91,7 @@ namespace TLBar
                 msg += "］";
             }
             msg += this.Text;
-            if (vvm) msg += " via " + this.Via;
+            if (viaViewMode) msg += " via " + this.Via;
             // Environment.NewLine is "\r\n" here. Replacing it first turns each CRLF pair into one
             // space instead of two. Stray CR and LF then become a space each.
             msg = msg.Replace(Environment.NewLine, " ");//改行
@@ -103,16 +103,16 @@ namespace TLBar
         /// <summary>
         /// ToolTipに表示する内容を返す。
         /// </summary>
-        /// <param name="nvm"></param>
+        /// <param name="nameViewMode"></param>
         /// <returns></returns>
-        public string GetToolTipTitle(MainForm.eNameViewMode nvm)
+        public string GetToolTipTitle(MainForm.eNameViewMode nameViewMode)
         {
             // Same name prefix as GetMsg without the text. NoneDisplay gives an empty string.
             string msg = "";
-            if (nvm != MainForm.eNameViewMode.NoneDisplay)
+            if (nameViewMode != MainForm.eNameViewMode.NoneDisplay)
             {
                 msg += "［";
-                switch (nvm)
+                switch (nameViewMode)
                 {
                     case MainForm.eNameViewMode.ProfileName:
                         msg += this.ProfileName;
